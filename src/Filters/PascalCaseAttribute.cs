@@ -1,0 +1,53 @@
+using Newtonsoft.Json.Serialization;
+using System.Net.Http;
+using System.Net.Http.Formatting;
+using System.Web.Http.Filters;
+
+namespace FennoRo.Estimate.Filters
+{
+  public class PascalCaseAttribute : ActionFilterAttribute
+  {
+    /// <summary>
+    /// One formatter is created per attribute instance and reused across requests.
+    /// </summary>
+    private JsonMediaTypeFormatter _camelCasingFormatter = new JsonMediaTypeFormatter();
+
+    public PascalCaseAttribute()
+    {
+      // Property names are emitted exactly as declared instead of following the default
+      // formatter's naming policy.
+      _camelCasingFormatter.SerializerSettings.ContractResolver = new PascalCasePropertyNamesContractResolver();
+    }
+
+    public override void OnActionExecuted(HttpActionExecutedContext actionExecutedContext)
+    {
+      var objectContent = actionExecutedContext.Response?.Content as ObjectContent;
+
+      // Only JSON object content is re-wrapped. Other formatters and empty responses pass through
+      // unchanged.
+      if (objectContent != null &&
+          objectContent.Formatter is JsonMediaTypeFormatter)
+      {
+        // replace existing content with new content using same 
+        // value in camelCasingFormatter
+        actionExecutedContext.Response.Content =
+            new ObjectContent(objectContent.ObjectType,
+                              objectContent.Value,
+                              _camelCasingFormatter);
+      }
+    }
+  }
+
+  public class PascalCasePropertyNamesContractResolver : DefaultContractResolver
+  {
+    /// <summary>
+    /// Resolves the name of the property.
+    /// </summary>
+    /// <param name="propertyName">Name of the property.</param>
+    protected override string ResolvePropertyName(string propertyName)
+    {
+      // The name is returned unchanged, so no casing rule is applied.
+      return propertyName;
+    }
+  }
+}

@@ -1,0 +1,8 @@
+namespace FennoRo.Estimate.Models
+{
+    public class EmsFile
+    {
+        public string Filename { get; set; }
+        public string Content { get; set; }
+    }
+}
