@@ -41,10 +41,7 @@ namespace System.Web.Http
                     {
                         preflight.Headers.Add("Access-Control-Allow-Origin", allowedOrigin);
                         preflight.Headers.Add("Access-Control-Allow-Methods", allowedMethod);
-                        if (headers != null)
-                        {
-                            preflight.Headers.Add("Access-Control-Allow-Headers", _policy.Headers == "*" ? headers : _policy.Headers);
-                        }
+                        preflight.Headers.Add("Access-Control-Allow-Headers", _policy.Headers == "*" && headers != null ? headers : _policy.Headers);
                     }
                     return preflight;
                 }

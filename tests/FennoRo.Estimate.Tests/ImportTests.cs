@@ -44,11 +44,13 @@ namespace FennoRo.Estimate.Tests
                     Directory.GetFiles(Path.Combine(folder, "penpro")).Select(Path.GetFileName).OrderBy(x => x, StringComparer.Ordinal));
                 foreach (var set in new[] { Tuple.Create("penpro", EstimatingPlatform.Audatex), Tuple.Create("pathways", EstimatingPlatform.CCC), Tuple.Create("ultramate", EstimatingPlatform.Mitchell) })
                 {
-                    var reader = new CiecaReader(Path.Combine(folder, set.Item1, "EIGHT00.env"));
-                    var transaction = reader.Read().Transaction;
-                    Assert.Equal(set.Item2, transaction.EstimatingPlatform);
-                    Assert.Equal("C-8", reader.ReadAdministrativeData().ClaimInformation.CLM_NO);
-                    Assert.Equal("VIN8", reader.ReadVehicleData().V_VIN);
+                    foreach (var assignment in new[] { Tuple.Create("SEVEN00", "7"), Tuple.Create("EIGHT00", "8") })
+                    {
+                        var reader = new CiecaReader(Path.Combine(folder, set.Item1, assignment.Item1 + ".env"));
+                        Assert.Equal(set.Item2, reader.Read().Transaction.EstimatingPlatform);
+                        Assert.Equal("C-" + assignment.Item2, reader.ReadAdministrativeData().ClaimInformation.CLM_NO);
+                        Assert.Equal("VIN" + assignment.Item2, reader.ReadVehicleData().V_VIN);
+                    }
                 }
                 Assert.Equal(new[] { "EIGHT00.ad1", "EIGHT00.ad2", "EIGHT00.env", "EIGHT00.veh", "SEVEN00.ad1", "SEVEN00.ad2", "SEVEN00.env", "SEVEN00.veh" },
                     Directory.GetFiles(Path.Combine(folder, "pathways")).Select(Path.GetFileName).OrderBy(x => x, StringComparer.Ordinal));
