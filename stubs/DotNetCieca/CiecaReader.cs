@@ -1,5 +1,6 @@
 // Stand-in for DotNetCieca.Readers: reads a CIECA EMS file set, named after its envelope
 // <id>.env, from the folder the envelope is in. A section whose file is absent stays empty.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace DotNetCieca.Readers
 
         public void ReadEnvelope()
         {
-            EnvelopeData = DbfTable.Fill<EnvelopeData>(DbfTable.Read(Path.Combine(_folder, _identifier + ".env")).FirstOrDefault() ?? new Dictionary<string, string>());
+            EnvelopeData = DbfTable.Fill<EnvelopeData>(FirstOf(DbfTable.Read(Path.Combine(_folder, _identifier + ".env"))));
         }
 
         public AdministrativeData ReadAdministrativeData()
@@ -104,7 +105,12 @@ namespace DotNetCieca.Readers
 
         private Dictionary<string, string> First(string extension, string letter = "")
         {
-            return Records(extension, letter).FirstOrDefault() ?? new Dictionary<string, string>();
+            return FirstOf(Records(extension, letter));
+        }
+
+        private static Dictionary<string, string> FirstOf(List<Dictionary<string, string>> records)
+        {
+            return records.FirstOrDefault() ?? new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         }
     }
 }
