@@ -2,6 +2,7 @@ using DotNetCieca.Readers;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -25,9 +26,9 @@ namespace FennoRo.Estimate.Controllers
             List<EmsDataPreviewModel> models = new List<EmsDataPreviewModel>();
             IEnumerable<string> files = Directory.EnumerateFiles(path, "*.env");
 
-            try
+            foreach (string file in files)
             {
-                foreach (string file in files)
+                try
                 {
                     string fileName = Path.GetFileNameWithoutExtension(file);
 
@@ -93,8 +94,8 @@ namespace FennoRo.Estimate.Controllers
 
                     models.Add(model);
                 }
+                catch { }
             }
-            catch { }
 
             return models;
         }
@@ -142,8 +143,14 @@ namespace FennoRo.Estimate.Controllers
 
             foreach (var item in Directory.EnumerateFiles(path, $"{fileIdentifier}*"))
             {
+                string name = Path.GetFileName(item);
+                if (!name.StartsWith(fileIdentifier + ".", StringComparison.OrdinalIgnoreCase) && !new[] { "a.ad1", "b.ad2", "v.veh" }.Any(x => name.Equals(fileIdentifier + x, StringComparison.OrdinalIgnoreCase)))
+                {
+                    continue;
+                }
+
                 EmsFile emsFile = new EmsFile();
-                using (FileStream fileStream = new FileStream(item, FileMode.Open))
+                using (FileStream fileStream = new FileStream(item, FileMode.Open, FileAccess.Read))
                 {
                     byte[] bytes = new byte[fileStream.Length];
                     fileStream.Read(bytes, 0, Convert.ToInt32(fileStream.Length));
@@ -175,6 +182,7 @@ namespace FennoRo.Estimate.Controllers
 
                     foreach (var transaction in data.Transactions)
                     {
+                        string uniqueIdentifier = transaction.UniqueIdentifier;
                         if (!string.IsNullOrEmpty(data.AdpPenProImportPath))
                         {
                             if (!Directory.Exists(data.AdpPenProImportPath))
@@ -219,6 +227,7 @@ namespace FennoRo.Estimate.Controllers
                             }
 
                             transaction.EstimatingPlatform = EstimatingPlatform.Mitchell;
+                            transaction.UniqueIdentifier = uniqueIdentifier;
                             new DotNetCieca.Writers.CiecaWriter(transaction.UniqueIdentifier, transaction).Write(data.MichellUltraMateImportPath);
                         }
                     }

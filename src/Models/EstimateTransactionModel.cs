@@ -213,7 +213,7 @@ namespace FennoRo.Estimate.Models
                         LaborType = DotNetCieca.Helpers.Catalogs.PartType.ContainsKey(item.MOD_LBR_TY) ? DotNetCieca.Helpers.Catalogs.PartType[item.MOD_LBR_TY].Replace("Labor - ", "") : string.Empty,
                         Operation = DotNetCieca.Helpers.Catalogs.PartType.ContainsKey(item.LBR_OP) ? DotNetCieca.Helpers.Catalogs.PartType[item.LBR_OP].Replace("Operation - ", "") : string.Empty,
                         LineItemDescription = item.LINE_DESC,
-                        PartType = item.OEM_PARTNO,
+                        PartType = item.PART_TYPE,
                         DollarAmount = item.ACT_PRICE,
                         LaborHours = item.MOD_LB_HRS
                     };

@@ -229,7 +229,7 @@ namespace FennoRo.Estimate.Models
             LaborType = (Catalogs.PartType.ContainsKey(detail.MOD_LBR_TY)) ? Catalogs.PartType[detail.MOD_LBR_TY].Replace("Labor - ", "") : string.Empty,
             Operation = (Catalogs.PartType.ContainsKey(detail.LBR_OP)) ? Catalogs.PartType[detail.LBR_OP].Replace("Operation - ", "") : string.Empty,
             LineItemDescription = detail.LINE_DESC,
-            PartType = detail.OEM_PARTNO,
+            PartType = detail.PART_TYPE,
             DollarAmount = detail.ACT_PRICE,
             LaborHours = detail.MOD_LB_HRS
           };

@@ -36,6 +36,17 @@ namespace FennoRo.Estimate.Tests
             Assert.Equal("HB-77031", previews[0].ClaimNumber);
 
             Assert.Empty(new EstimatesController().All(Path.Combine(Data, "missing")));
+
+            string folder = ServiceFixture.NewFolder();
+            for (int i = 0; i < 5; i++)
+            {
+                foreach (string file in Directory.GetFiles(Data, "CCCEST01.*"))
+                {
+                    File.Copy(file, Path.Combine(folder, "GOOD000" + i + Path.GetExtension(file)));
+                    File.WriteAllText(Path.Combine(folder, "BAD0000" + i + Path.GetExtension(file)), "not a table");
+                }
+            }
+            Assert.Equal(5, new EstimatesController().All(folder).Count());
         }
 
         [Fact]
@@ -77,6 +88,15 @@ namespace FennoRo.Estimate.Tests
             }
 
             string folder = ServiceFixture.NewFolder();
+            foreach (string file in Directory.GetFiles(Data, "CCCEST01.*"))
+            {
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+                File.Copy(file, Path.Combine(folder, "CCCEST012" + Path.GetExtension(file)));
+            }
+            using (File.OpenRead(Path.Combine(folder, "CCCEST01.lin")))
+            {
+                Assert.Equal(files.Select(x => x.Filename).OrderBy(x => x), new EstimatesController().Files(folder, "CCCEST01").Select(x => x.Filename).OrderBy(x => x));
+            }
             Assert.StartsWith("EMS does not contain mileage", Refusal(folder, "NOMILES1", EstimatingPlatform.CCC, "2.6", ""));
             Assert.StartsWith("WARNING: You are attempting to upload Audatex 2.01", Refusal(folder, "ADX00201", EstimatingPlatform.Audatex, "2.01", "18400"));
         }

@@ -44,9 +44,10 @@ namespace FennoRo.Estimate.Tests
                     Directory.GetFiles(Path.Combine(folder, "penpro")).Select(Path.GetFileName).OrderBy(x => x, StringComparer.Ordinal));
                 foreach (var set in new[] { Tuple.Create("penpro", EstimatingPlatform.Audatex), Tuple.Create("pathways", EstimatingPlatform.CCC), Tuple.Create("ultramate", EstimatingPlatform.Mitchell) })
                 {
-                    foreach (var assignment in new[] { Tuple.Create("SEVEN00", "7"), Tuple.Create("EIGHT00", "8") })
+                    foreach (var assignment in new[] { Tuple.Create("SEVEN001", "7"), Tuple.Create("EIGHT001", "8") })
                     {
-                        var reader = new CiecaReader(Path.Combine(folder, set.Item1, assignment.Item1 + ".env"));
+                        string name = set.Item2 == EstimatingPlatform.Mitchell ? assignment.Item1 : assignment.Item1.Substring(0, 7);
+                        var reader = new CiecaReader(Path.Combine(folder, set.Item1, name + ".env"));
                         Assert.Equal(set.Item2, reader.Read().Transaction.EstimatingPlatform);
                         Assert.Equal("C-" + assignment.Item2, reader.ReadAdministrativeData().ClaimInformation.CLM_NO);
                         Assert.Equal("VIN" + assignment.Item2, reader.ReadVehicleData().V_VIN);
