@@ -10,13 +10,13 @@ namespace FennoRo.Estimate.Filters
     /// <summary>
     /// One formatter is created per attribute instance and reused across requests.
     /// </summary>
-    private JsonMediaTypeFormatter _camelCasingFormatter = new JsonMediaTypeFormatter();
+    private JsonMediaTypeFormatter _pascalCasingFormatter = new JsonMediaTypeFormatter();
 
     public PascalCaseAttribute()
     {
       // Property names are emitted exactly as declared instead of following the default
       // formatter's naming policy.
-      _camelCasingFormatter.SerializerSettings.ContractResolver = new PascalCasePropertyNamesContractResolver();
+      _pascalCasingFormatter.SerializerSettings.ContractResolver = new PascalCasePropertyNamesContractResolver();
     }
 
     public override void OnActionExecuted(HttpActionExecutedContext actionExecutedContext)
@@ -29,11 +29,11 @@ namespace FennoRo.Estimate.Filters
           objectContent.Formatter is JsonMediaTypeFormatter)
       {
         // replace existing content with new content using same 
-        // value in camelCasingFormatter
+        // value in pascalCasingFormatter
         actionExecutedContext.Response.Content =
             new ObjectContent(objectContent.ObjectType,
                               objectContent.Value,
-                              _camelCasingFormatter);
+                              _pascalCasingFormatter);
       }
     }
   }
