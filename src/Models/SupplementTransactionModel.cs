@@ -214,7 +214,7 @@ namespace FennoRo.Estimate.Models
     {
       get
       {
-        List<EstimatePartPriceViewModel> epp = new List<EstimatePartPriceViewModel>();
+        List<EstimatePartPriceViewModel> result = new List<EstimatePartPriceViewModel>();
         // This list is rebuilt on every read, so callers that use it more than once should keep
         // the result.
         foreach (DetailData detail in DetailData)
@@ -222,7 +222,7 @@ namespace FennoRo.Estimate.Models
           // Labor type and operation are looked up by code in the PartType catalog and have their
           // "Labor - " or "Operation - " prefix stripped. Codes not in the catalog become an empty
           // string rather than failing.
-          var epvm = new EstimatePartPriceViewModel
+          var model = new EstimatePartPriceViewModel
           {
             LineItem = detail.LINE_NO,
             EntryNumber = detail.DB_REF,
@@ -233,9 +233,9 @@ namespace FennoRo.Estimate.Models
             DollarAmount = detail.ACT_PRICE,
             LaborHours = detail.MOD_LB_HRS
           };
-          epp.Add(epvm);
+          result.Add(model);
         }
-        return epp;
+        return result;
       }
     }
 
