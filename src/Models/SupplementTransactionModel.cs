@@ -298,8 +298,7 @@ namespace FennoRo.Estimate.Models
       {
         // The "PAT" subtotal row only gates the result: without it the answer is 0, but its own
         // amounts are never read and the sum is rebuilt from the detail lines.
-        var pat = TotalsData.SubtotalInformation.FirstOrDefault(x => x.TTL_TYPECD == "PAT");
-        if (pat == null) return 0;
+        if (TotalsData.SubtotalInformation.FirstOrDefault(x => x.TTL_TYPECD == "PAT") == null) return 0;
         // Operation is never null here, because PartsPrice maps an unknown operation code to an
         // empty string. Example: lines of 100, 40 (sublet) and 25 (PAO) give 100 + 25 - 25 = 100.
         return PartsPrice.Where(x => x.Operation.ToLower() != "sublet").Sum(x => x.DollarAmount) - OtherPartsAmount;
